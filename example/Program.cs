@@ -1,0 +1,66 @@
+using System;
+using System.Configuration;
+using System.Globalization;
+using System.Reflection;
+using System.Windows.Forms;
+using CrystalDecisions.CrystalReports.Engine;
+using CalmeVik.GBMMS.Common;
+using CalmeVik.GBMMS.Windows.Report;
+
+namespace CalmeVik.GBMMS.Example
+{
+    /// <summary>
+    /// 报表示例程序：做宿主程序的部分，按第一个参数调用 ReportTemplate 的方法
+    /// </summary>
+    static class Program
+    {
+        /// <summary>
+        /// 程序入口，如 Example.exe CheckMdcStorageReport 2026-12-01 2026-12-31
+        /// </summary>
+        /// <param name="args">方法名及其余参数，日期写作 yyyy-MM-dd</param>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            UserLogin.UserID = ConfigurationManager.AppSettings["UserID"];
+            UserLogin.UserName = ConfigurationManager.AppSettings["UserName"];
+            ReportTemplate.Completed += delegate(int present) { Console.WriteLine("进度 " + present); };
+            MethodInfo method = typeof(ReportTemplate).GetMethod(args[0]);
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = new object[parameters.Length];
+            ReportDocument document = null;
+            // 第 i 个参数取命令行的第 i 项，第 0 项是方法名
+            for (int i = 0; i < parameters.Length; i++)
+            {
+                Type type = parameters[i].ParameterType;
+                if (type == typeof(GBMMS_PaperSize))
+                {
+                    values[i] = GBMMS_PaperSize.A4;
+                }
+                else if (type == typeof(DateTime))
+                {
+                    values[i] = DateTime.ParseExact(args[i], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                }
+                else if (type == typeof(ReportDocument))
+                {
+                    document = new ReportDocument();
+                    document.Load(args[i]);
+                    values[i] = document;
+                }
+                else
+                {
+                    values[i] = args[i];
+                }
+            }
+            method.Invoke(null, values);
+            if (document != null)
+            {
+                foreach (Table table in document.Database.Tables)
+                {
+                    Console.WriteLine("服务器 " + table.LogOnInfo.ConnectionInfo.ServerName + ", 数据库 " + table.LogOnInfo.ConnectionInfo.DatabaseName);
+                }
+                return;
+            }
+            Application.Run(ReportTemplate.CurReportViewer.FindForm());
+        }
+    }
+}
