@@ -218,8 +218,8 @@ namespace CalmeVik.GBMMS.Windows.Report
             // the unpadded text forms are tested because cstr output depends on the regional date
             // format.
             const string SqlString = @"SELECT iif( cstr(ProductionDate)='1753-01-01' or cstr(ProductionDate)='1753-1-1','' ,cstr(ProductionDate)) as ProductionDate ,  iif( cstr(EffectiveDate)='1753-01-01'  or cstr(EffectiveDate)='1753-1-1','' ,cstr(EffectiveDate)) as EffectiveDate , InStorageDate ,BarCode, InPrice, BatchNumber,  [Count], InCount,InPrice*[Count] as Cost FROM MdcBatch";
-            // Reads the document from the shared static viewer rather than from the event source.
-            ReportDocument reportDocument = CurReportViewer.ReportSource as ReportDocument;
+            // Reads the document from the viewer that was drilled into, the event source.
+            ReportDocument reportDocument = ((CrystalReportViewer)source).ReportSource as ReportDocument;
             // Only the first subreport is filled, so the template is expected to hold exactly one.
             reportDocument.Subreports[0].SetDataSource(SQLHelper.ExecuteDataTable(SqlString));
         }
@@ -231,7 +231,7 @@ namespace CalmeVik.GBMMS.Windows.Report
         static void MdcChsRoom_DrillDownSubreport(object source, DrillSubreportEventArgs e)
         {
             const string SqlString = @"SELECT   InStorageDate, ID,InPrice,[Count],InCount,(inPrice*[Count]) as Cost   FROM MdcChsBatch";
-            ReportDocument reportDocument = CurReportViewer.ReportSource as ReportDocument;
+            ReportDocument reportDocument = ((CrystalReportViewer)source).ReportSource as ReportDocument;
             reportDocument.Subreports[0].SetDataSource(SQLHelper.ExecuteDataTable(SqlString));
         }
 
