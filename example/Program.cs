@@ -28,7 +28,8 @@ namespace CalmeVik.GBMMS.Example
             ParameterInfo[] parameters = method.GetParameters();
             object[] values = new object[parameters.Length];
             ReportDocument document = null;
-            // 第 i 个参数取命令行的第 i 项，第 0 项是方法名
+            // 纸张以外的参数依次取命令行第 0 项（方法名）之后的各项
+            int next = 1;
             for (int i = 0; i < parameters.Length; i++)
             {
                 Type type = parameters[i].ParameterType;
@@ -38,17 +39,17 @@ namespace CalmeVik.GBMMS.Example
                 }
                 else if (type == typeof(DateTime))
                 {
-                    values[i] = DateTime.ParseExact(args[i], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+                    values[i] = DateTime.ParseExact(args[next++], "yyyy-MM-dd", CultureInfo.InvariantCulture);
                 }
                 else if (type == typeof(ReportDocument))
                 {
                     document = new ReportDocument();
-                    document.Load(args[i]);
+                    document.Load(args[next++]);
                     values[i] = document;
                 }
                 else
                 {
-                    values[i] = args[i];
+                    values[i] = args[next++];
                 }
             }
             method.Invoke(null, values);

@@ -97,6 +97,7 @@ namespace CrystalDecisions.Windows.Forms
             TextBox information = new TextBox();
             information.Multiline = true;
             information.ReadOnly = true;
+            information.WordWrap = false;
             information.Dock = DockStyle.Top;
             information.Height = (lines.Count + 1) * information.Font.Height;
             information.Lines = lines.ToArray();
