@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using CalmeVik.GBMMS.Common;
 using CrystalDecisions.CrystalReports.Engine;
+using CrystalDecisions.Shared;
 using Xunit;
 
 namespace CalmeVik.GBMMS.Windows.Report.Tests
@@ -22,7 +24,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("BaseInfo", "X", "DW", "02", "盒");
             Insert("InterPlan(Name, Price, [Count], TypeCode, UnitCode)", "阿莫西林", 2.5, 4, "01", "02");
             ReportTemplate.InterPlanReport(GBMMS_PaperSize.A4);
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("10", Cell(grid, 0, "Paying"));
             Assert.Equal("抗生素", Cell(grid, 0, "Type"));
             Assert.Equal("盒", Cell(grid, 0, "Unit"));
@@ -40,7 +42,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("BaseInfo", "Z", "CD", "01", "甘肃");
             Insert("InterChsPlan(Name, Price, [Count], ProductionAreaCode)", "当归", 8, 3, "01");
             ReportTemplate.InterChsPlanReport(GBMMS_PaperSize.A4);
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("甘肃", Cell(grid, 0, "ProductionArea"));
             Assert.Equal("24", Cell(grid, 0, "Paying"));
         }
@@ -59,7 +61,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MdcBatch(BarCode, InStorageDate, InPrice, [Count], SupplyFactoryCode, EffectiveDate)", "690001", "2026-11-01 00:00:00", 2.5, 10, "G1", "2027-11-01 00:00:00");
             Insert("MdcBatch(BarCode, InStorageDate, InPrice, [Count])", "690002", "2026-11-01 00:00:00", 1, 5);
             ReportTemplate.MdcRoomReport(GBMMS_PaperSize.A4);
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "690001" }, Column(grid, "BarCode"));
             Assert.Equal("14", Cell(grid, 0, "COUNT"));
             Assert.Equal("37", Cell(grid, 0, "Cost"));
@@ -78,7 +80,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MdcChsBatch(ID, InStorageDate, InPrice, [Count])", "Z01", "2026-11-01 00:00:00", 2.5, 10);
             Insert("MdcChsBatch(ID, InStorageDate, InPrice, [Count])", "Z01", "2026-12-01 00:00:00", 3, 4);
             ReportTemplate.MdcChsRoomReport(GBMMS_PaperSize.A4);
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("14", Cell(grid, 0, "COUNT"));
             Assert.Equal("37", Cell(grid, 0, "Cost"));
             Assert.Equal("3", Cell(grid, 0, "InPrice"));
@@ -94,7 +96,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("Consumption(ID, Worker)", "P001", "李四");
             Insert("Retail(ConsumptionID, BarCode, RetailDate, InPrice, OutPrice, [Count])", "P001", "690001", "2026-12-10 00:00:00", 2.5, 4, 3);
             ReportTemplate.CheckMdcStorageReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31));
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("-3", Cell(grid, 0, "CheckCount"));
             Assert.Equal("-7.5", Cell(grid, 0, "CheckInPrice"));
             Assert.Equal("-12", Cell(grid, 0, "CheckOutPrice"));
@@ -112,7 +114,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("Consumption(ID, Worker)", "P001", "李四");
             Insert("RetailChs(ConsumptionID, ChsMdcID, RetailDate, InPrice, OutPrice, [Count])", "P001", "Z01", "2026-12-10 00:00:00", 2, 5, 3);
             ReportTemplate.CheckMdcChsStorageReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31));
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("-3", Cell(grid, 0, "CheckCount"));
             Assert.Equal("-6", Cell(grid, 0, "CheckInPrice"));
             Assert.Equal("-15", Cell(grid, 0, "CheckOutPrice"));
@@ -129,7 +131,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MdcBatch(BarCode, InStorageDate, InPrice, [Count])", "690001", "2026-11-01 00:00:00", 2.5, 10);
             Insert("OutMdcStorage", "690001", 5, 3);
             ReportTemplate.OutMdcStorageReport(GBMMS_PaperSize.A4, "690001", "药品报损", "第一分店");
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("15", Cell(grid, 0, "Pay"));
             Assert.Equal("2.5", Cell(grid, 0, "InPrice"));
             Assert.Contains("OutType: 药品报损", Information);
@@ -145,7 +147,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MdcChsRoom(ID, Name, IsUnSell)", "Z01", "当归", 0);
             Insert("OutMdcChsStorage", "Z01", 6, 2);
             ReportTemplate.OutMdcChsStorageReport(GBMMS_PaperSize.A4, "Z01", "盘点出库", "第一分店");
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("12", Cell(grid, 0, "Pay"));
             Assert.Equal("当归", Cell(grid, 0, "Name"));
         }
@@ -162,7 +164,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("Retail(ConsumptionID, BarCode, InStorageDate, OutPrice, [Count])", "X02", "690001", "2026-11-01 00:00:00", 5, 3);
             Insert("Retail(ConsumptionID, BarCode, InStorageDate, OutPrice, [Count])", "P03", "690001", "2026-11-01 00:00:00", 6, 1);
             ReportTemplate.InOutStorageReport(GBMMS_PaperSize.A4, "690001");
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "阿莫西林" }, Column(grid, "Name"));
             Assert.Equal("5", Cell(grid, 0, "SellCount"));
             Assert.Equal("5", Cell(grid, 0, "OutPrice"));
@@ -187,7 +189,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("InChsStorageHistory(ChsMdcID, InStorageDate, Name)", "Z01", "2026-11-01 00:00:00", "当归");
             Insert("RetailChs(ConsumptionID, ChsMdcID, InStorageDate, Discount, OutPrice, [Count], Amount)", "Z001", "Z01", "2026-11-01 00:00:00", 100, 2, 3, 5);
             ReportTemplate.WorkOverReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 10), "李四");
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "阿莫西林", "当归" }, Column(grid, "Name"));
             Assert.Equal(new[] { "27", "6" }, Column(grid, "RealPay"));
             Assert.Equal(new[] { "1", "5" }, Column(grid, "Amount"));
@@ -207,7 +209,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("RegisterPrescribe", "X001", "赵六", 1);
             Insert("RegisterPrescribe", "X002", "孙七", 0);
             ReportTemplate.RegisterMdcBatchPrescribe(GBMMS_PaperSize.A4, "690001", new DateTime(2026, 11, 1));
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "赵六" }, Column(grid, "Name"));
             Assert.Equal("女", Cell(grid, 0, "Sex"));
             Assert.Equal("B1", Cell(grid, 0, "BatchNumber"));
@@ -226,7 +228,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MemberFillCash", "110", 200, "2026-12-10 10:00:00", "C002");
             Insert("MemberFillCash", "110", 300, "2026-12-11 09:30:00", "C001");
             ReportTemplate.MemberFillCashReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 10));
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "100" }, Column(grid, "FillCash"));
             Assert.Equal("挂失", Cell(grid, 0, "Card_State"));
             Assert.Equal("女", Cell(grid, 0, "Sex"));
@@ -247,7 +249,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MdcMaintenance(BarCode, MaintenanceDate, MaintenancePerson)", "690001", "2026-12-05 00:00:00", "孙八");
             Insert("MdcMaintenance(BarCode, MaintenanceDate, MaintenancePerson)", "690002", "2026-12-06 00:00:00", "孙八");
             ReportTemplate.MdcMaintenanceReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31));
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "14", "0" }, Column(grid, "Count"));
             Assert.Equal("孙八", Cell(grid, 0, "MaintenancePerson"));
         }
@@ -262,7 +264,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("MdcChsBatch(ID, InStorageDate, OutPrice, PriceCode, [Count])", "Z01", "2026-11-01 00:00:00", 2, "P1", 100);
             Insert("MdcChsMaintenance(ChsMdcID, MaintenanceDate, MaintenancePerson)", "Z01", "2026-12-05 00:00:00", "孙八");
             ReportTemplate.MdcChsMaintenanceReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31));
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal("100", Cell(grid, 0, "Count"));
             Assert.Equal("P1", Cell(grid, 0, "PriceCode"));
             Assert.Equal("2", Cell(grid, 0, "OutPrice"));
@@ -280,7 +282,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             Insert("Retail(ConsumptionID, BarCode, RetailDate, Discount, OutPrice, [Count])", "X001", "690001", "2026-12-10 00:00:00", 80, 10, 5);
             Insert("Retail(ConsumptionID, BarCode, RetailDate, Discount, OutPrice, [Count])", "X002", "690001", "2026-12-10 00:00:00", 100, 10, 1);
             ReportTemplate.MemberConsumptionReport(GBMMS_PaperSize.A4, new DateTime(2026, 12, 1), new DateTime(2026, 12, 31), "钱七", "110", "M1");
-            var grid = Grid();
+            DataGridView grid = Grid();
             Assert.Equal(new[] { "40" }, Column(grid, "RealPay"));
             Assert.Equal("阿莫西林", Cell(grid, 0, "Name"));
             Assert.Equal(0L, Execute("select count(*) from MemberConsumptionReport"));
@@ -323,7 +325,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
             ReportDocument document = new ReportDocument();
             document.Load(AppDomain.CurrentDomain.BaseDirectory + "Report/P_A4/InterPlanReport.rpt");
             ReportTemplate.ConnectReports(document);
-            var connectionInfo = document.Database.Tables.Single().LogOnInfo.ConnectionInfo;
+            ConnectionInfo connectionInfo = document.Database.Tables.Single().LogOnInfo.ConnectionInfo;
             Assert.Equal(DataBaseInfo.Server, connectionInfo.ServerName);
             Assert.Equal("GBMMS", connectionInfo.DatabaseName);
             Assert.Equal("Admin", connectionInfo.UserID);

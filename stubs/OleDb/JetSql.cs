@@ -134,18 +134,37 @@ namespace System.Data.OleDb
     }
 
     /// <summary>
-    /// Year(日期)
+    /// Year、Month、Day 共用：取日期的一部分，不是日期时为 Null
     /// </summary>
-    [SqliteFunction(Name = "Year", Arguments = 1, FuncType = FunctionType.Scalar)]
-    class YearFunction : SqliteFunction
+    abstract class DatePartFunction : SqliteFunction
     {
+        /// <summary>
+        /// 日期的这一部分
+        /// </summary>
+        protected abstract int Part(DateTime date);
+
         /// <summary>
         /// 计算函数值
         /// </summary>
         public override object Invoke(object[] args)
         {
             DateTime date;
-            return JetSql.TryDate(args[0], out date) ? (object)date.Year : DBNull.Value;
+            return JetSql.TryDate(args[0], out date) ? (object)Part(date) : DBNull.Value;
+        }
+    }
+
+    /// <summary>
+    /// Year(日期)
+    /// </summary>
+    [SqliteFunction(Name = "Year", Arguments = 1, FuncType = FunctionType.Scalar)]
+    class YearFunction : DatePartFunction
+    {
+        /// <summary>
+        /// 年
+        /// </summary>
+        protected override int Part(DateTime date)
+        {
+            return date.Year;
         }
     }
 
@@ -153,15 +172,14 @@ namespace System.Data.OleDb
     /// Month(日期)
     /// </summary>
     [SqliteFunction(Name = "Month", Arguments = 1, FuncType = FunctionType.Scalar)]
-    class MonthFunction : SqliteFunction
+    class MonthFunction : DatePartFunction
     {
         /// <summary>
-        /// 计算函数值
+        /// 月
         /// </summary>
-        public override object Invoke(object[] args)
+        protected override int Part(DateTime date)
         {
-            DateTime date;
-            return JetSql.TryDate(args[0], out date) ? (object)date.Month : DBNull.Value;
+            return date.Month;
         }
     }
 
@@ -169,15 +187,14 @@ namespace System.Data.OleDb
     /// Day(日期)
     /// </summary>
     [SqliteFunction(Name = "Day", Arguments = 1, FuncType = FunctionType.Scalar)]
-    class DayFunction : SqliteFunction
+    class DayFunction : DatePartFunction
     {
         /// <summary>
-        /// 计算函数值
+        /// 日
         /// </summary>
-        public override object Invoke(object[] args)
+        protected override int Part(DateTime date)
         {
-            DateTime date;
-            return JetSql.TryDate(args[0], out date) ? (object)date.Day : DBNull.Value;
+            return date.Day;
         }
     }
 
