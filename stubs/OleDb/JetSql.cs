@@ -68,6 +68,15 @@ namespace System.Data.OleDb
         }
 
         /// <summary>
+        /// 不是日期的值转为文本，Null 仍为 Null
+        /// </summary>
+        /// <param name="value">数据库中的值</param>
+        internal static object Text(object value)
+        {
+            return value is DBNull ? value : Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// 把日期文本读成日期
         /// </summary>
         /// <param name="value">数据库中的值</param>
@@ -94,7 +103,7 @@ namespace System.Data.OleDb
             {
                 return date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : JetSql.DATE_FORMAT, CultureInfo.InvariantCulture);
             }
-            return args[0] is DBNull ? args[0] : Convert.ToString(args[0], CultureInfo.InvariantCulture);
+            return JetSql.Text(args[0]);
         }
     }
 
@@ -129,7 +138,7 @@ namespace System.Data.OleDb
             {
                 return date.ToString(((string)args[1]).Replace('Y', 'y').Replace('D', 'd'), CultureInfo.InvariantCulture);
             }
-            return args[0] is DBNull ? args[0] : Convert.ToString(args[0], CultureInfo.InvariantCulture);
+            return JetSql.Text(args[0]);
         }
     }
 
