@@ -955,8 +955,6 @@ namespace CalmeVik.GBMMS.Windows.Report
             SQLHelper.ExecuteNonQuery(CommandType.Text, "delete from MemberConsumptionReport");
 
             Completed(50);
-            // The value 1 is CommandType.Text.
-            int commandType = 1;
             // 药品 purchases whose ConsumptionID contains 'X', within the date range, for one
             // identity card and card ID. The two ? placeholders are filled by position, so the
             // parameter array must keep IdentityCard first and CardID second.
@@ -969,10 +967,9 @@ namespace CalmeVik.GBMMS.Windows.Report
                                               from MemberConsumption ,Retail where MemberConsumption.ConsumptionID=Retail.ConsumptionID and MemberConsumption.ConsumptionID like '%X%'
                                              and RetailDate>=cdate('{0}') and RetailDate<=cdate('{1}') and IdentityCard =? and CardID=?", startDate.Date, endDate.Date);
             // Null identity card or card ID values are sent as empty strings.
-            SQLHelper.ExecuteNonQuery((CommandType)commandType, sqlString, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identfy ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
+            SQLHelper.ExecuteNonQuery(CommandType.Text, sqlString, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identfy ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
 
             Completed(55);
-            int commandType1 = 1;
             // 中药 purchases whose ConsumptionID contains 'Z'. The production area is stored in the
             // ProductionFactoryName column.
             string sqlString1 = string.Format(@"insert into MemberConsumptionReport(MdcType,ConsumptionID , ID ,RetailDate ,Name  ,ProductionFactoryName ,Unit ,OutPrice ,Discount ,[Count])
@@ -982,7 +979,7 @@ namespace CalmeVik.GBMMS.Windows.Report
                                                 (select Name from BaseInfo Where (MdsType='Z' and NodeType='DW' and Code =  UnitCode )) as Unit,
                                                   OutPrice,Discount,Count
                                                   from MemberConsumption ,RetailChs where MemberConsumption.ConsumptionID=RetailChs.ConsumptionID and MemberConsumption.ConsumptionID like '%Z%'and RetailDate>=cdate('{0}') and RetailDate<=cdate('{1}') and IdentityCard =? and CardID=?", startDate.Date, endDate.Date);
-            SQLHelper.ExecuteNonQuery((CommandType)commandType1, sqlString1, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identfy ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
+            SQLHelper.ExecuteNonQuery(CommandType.Text, sqlString1, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identfy ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
 
             Completed(60);
             // Discount is a percentage, as in the shift report: Discount 80, Count 5 and OutPrice
