@@ -1023,7 +1023,6 @@ namespace CalmeVik.GBMMS.Windows.Report
 
             Completed(0);
             CurReportViewer = new CrystalReportViewer();
-            string reportTitle = title;
             ReportDocument reportDocument = new ReportDocument();
             Completed(5);
             // Price-tag templates live in a PriceTag subfolder of the paper-size folder.
@@ -1045,7 +1044,7 @@ namespace CalmeVik.GBMMS.Windows.Report
             ParameterValues pvs1 = new ParameterValues();
             ParameterDiscreteValue pdv1 = new ParameterDiscreteValue();
             Completed(30);
-            pdv1.Value = reportTitle;
+            pdv1.Value = title;
             pvs1.Add(pdv1);
             Completed(40);
             ParameterField Findpf1 = pfs["ReportTitle"];
@@ -1056,7 +1055,7 @@ namespace CalmeVik.GBMMS.Windows.Report
             // beforehand.
             reportDocument.SetDataSource(SQLHelper.ExecuteDataTable("SELECT * from MdcPriceTag"));
             Completed(75);
-            Show(reportTitle, false);
+            Show(title, false);
         }
 
         /// <summary>
@@ -1088,7 +1087,6 @@ namespace CalmeVik.GBMMS.Windows.Report
 
             Completed(0);
             CurReportViewer = new CrystalReportViewer();
-            string reportTitle = title;
             ReportDocument reportDocument = new ReportDocument();
             Completed(5);
             reportDocument.Load(GetReportPath(paperSize) + "PriceTag\\" + reportFileName);
@@ -1109,7 +1107,7 @@ namespace CalmeVik.GBMMS.Windows.Report
             ParameterValues pvs1 = new ParameterValues();
             ParameterDiscreteValue pdv1 = new ParameterDiscreteValue();
             Completed(30);
-            pdv1.Value = reportTitle;
+            pdv1.Value = title;
             pvs1.Add(pdv1);
             Completed(40);
             ParameterField Findpf1 = pfs["ReportTitle"];
@@ -1119,7 +1117,7 @@ namespace CalmeVik.GBMMS.Windows.Report
             // Prints every row currently in MdcChsPriceTag.
             reportDocument.SetDataSource(SQLHelper.ExecuteDataTable("SELECT * from MdcChsPriceTag"));
             Completed(75);
-            Show(reportTitle, false);
+            Show(title, false);
         }
 
         /// <summary>
