@@ -1191,10 +1191,10 @@ namespace CalmeVik.GBMMS.Windows.Report
             // Credentials come from the shared database settings and are applied to every table of
             // the document.
             ConnectionInfo connectionInfo = new ConnectionInfo();
-            connectionInfo.DatabaseName = CalmeVik.GBMMS.Common.DataBaseInfo.Database;
-            connectionInfo.UserID = CalmeVik.GBMMS.Common.DataBaseInfo.User;
-            connectionInfo.Password = CalmeVik.GBMMS.Common.DataBaseInfo.Password;
-            connectionInfo.ServerName = CalmeVik.GBMMS.Common.DataBaseInfo.Server;
+            connectionInfo.DatabaseName = DataBaseInfo.Database;
+            connectionInfo.UserID = DataBaseInfo.User;
+            connectionInfo.Password = DataBaseInfo.Password;
+            connectionInfo.ServerName = DataBaseInfo.Server;
             SetDBLogonForReport(connectionInfo, reportDocument);
         }
 
