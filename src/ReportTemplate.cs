@@ -22,7 +22,7 @@ namespace CalmeVik.GBMMS.Windows.Report
         /// and day, each followed by its Chinese unit character. It is used only for display and
         /// never for SQL.
         /// </summary>
-        const string DATE_FOMAT = "yyyy年MM月dd日";
+        const string DATE_FORMAT = "yyyy年MM月dd日";
 
         //报表路径
         const string REPORT_FILE_PATH = "Report\\";
@@ -322,8 +322,8 @@ namespace CalmeVik.GBMMS.Windows.Report
             ParameterDiscreteValue pdv3 = new ParameterDiscreteValue();
             // Only the date part is shown in the header parameters, so any time of day passed in
             // is dropped.
-            pdv2.Value = start.Date.ToString(DATE_FOMAT);
-            pdv3.Value = end.Date.ToString(DATE_FOMAT);
+            pdv2.Value = start.Date.ToString(DATE_FORMAT);
+            pdv3.Value = end.Date.ToString(DATE_FORMAT);
             // Parameter names here include the @ prefix and must match the template literally.
             pfs["@StartDate"].CurrentValues.Add(pdv2);
             pfs["@EndDate"].CurrentValues.Add(pdv3);
@@ -380,8 +380,8 @@ namespace CalmeVik.GBMMS.Windows.Report
             Findpf1.CurrentValues = pvs1;
             ParameterDiscreteValue pdv2 = new ParameterDiscreteValue();
             ParameterDiscreteValue pdv3 = new ParameterDiscreteValue();
-            pdv2.Value = start.Date.ToString(DATE_FOMAT);
-            pdv3.Value = end.Date.ToString(DATE_FOMAT);
+            pdv2.Value = start.Date.ToString(DATE_FORMAT);
+            pdv3.Value = end.Date.ToString(DATE_FORMAT);
             pfs["@StartDate"].CurrentValues.Add(pdv2);
             pfs["@EndDate"].CurrentValues.Add(pdv3);
             Completed(50);
@@ -630,7 +630,7 @@ namespace CalmeVik.GBMMS.Windows.Report
             ParameterField Findpf1 = pfs["ReportTitle"];
             Findpf1.CurrentValues = pvs1;
             ParameterDiscreteValue pdv2 = new ParameterDiscreteValue();
-            pdv2.Value = workDate.ToString(DATE_FOMAT);
+            pdv2.Value = workDate.ToString(DATE_FORMAT);
             ParameterDiscreteValue pdv3 = new ParameterDiscreteValue();
             pdv3.Value = worker;
             // The two values are added in the opposite order to their creation. Only the names
@@ -815,8 +815,8 @@ namespace CalmeVik.GBMMS.Windows.Report
             Findpf1.CurrentValues = pvs1;
             ParameterDiscreteValue pdv2 = new ParameterDiscreteValue();
             ParameterDiscreteValue pdv3 = new ParameterDiscreteValue();
-            pdv2.Value = start.Date.ToString(DATE_FOMAT);
-            pdv3.Value = end.Date.ToString(DATE_FOMAT);
+            pdv2.Value = start.Date.ToString(DATE_FORMAT);
+            pdv3.Value = end.Date.ToString(DATE_FORMAT);
             pfs["@StartDate"].CurrentValues.Add(pdv2);
             pfs["@EndDate"].CurrentValues.Add(pdv3);
             Completed(50);
@@ -874,8 +874,8 @@ namespace CalmeVik.GBMMS.Windows.Report
             Findpf1.CurrentValues = pvs1;
             ParameterDiscreteValue pdv2 = new ParameterDiscreteValue();
             ParameterDiscreteValue pdv3 = new ParameterDiscreteValue();
-            pdv2.Value = start.Date.ToString(DATE_FOMAT);
-            pdv3.Value = end.Date.ToString(DATE_FOMAT);
+            pdv2.Value = start.Date.ToString(DATE_FORMAT);
+            pdv3.Value = end.Date.ToString(DATE_FORMAT);
             pfs["@StartDate"].CurrentValues.Add(pdv2);
             pfs["@EndDate"].CurrentValues.Add(pdv3);
             Completed(50);
@@ -905,9 +905,9 @@ namespace CalmeVik.GBMMS.Windows.Report
         /// <param name="startDate">开始日期</param>
         /// <param name="endDate">结束日期</param>
         /// <param name="name">消费者</param>
-        /// <param name="identfy">身份证号</param>
+        /// <param name="identityCard">身份证号</param>
         /// <param name="id">卡号</param>
-        public static void MemberConsumptionReport(GBMMS_PaperSize paperSize, DateTime startDate, DateTime endDate, string name, string identfy, string id)
+        public static void MemberConsumptionReport(GBMMS_PaperSize paperSize, DateTime startDate, DateTime endDate, string name, string identityCard, string id)
         {
             Completed(0);
             CurReportViewer = new CrystalReportViewer();
@@ -939,8 +939,8 @@ namespace CalmeVik.GBMMS.Windows.Report
             ParameterDiscreteValue pdv3 = new ParameterDiscreteValue();
             ParameterDiscreteValue pdv4 = new ParameterDiscreteValue();
             ParameterDiscreteValue pdv5 = new ParameterDiscreteValue();
-            pdv2.Value = startDate.ToString(DATE_FOMAT);
-            pdv3.Value = endDate.ToString(DATE_FOMAT);
+            pdv2.Value = startDate.ToString(DATE_FORMAT);
+            pdv3.Value = endDate.ToString(DATE_FORMAT);
             pdv4.Value = id;
             pdv5.Value = name;
             pfs["start"].CurrentValues.Add(pdv2);
@@ -967,7 +967,7 @@ namespace CalmeVik.GBMMS.Windows.Report
                                               from MemberConsumption ,Retail where MemberConsumption.ConsumptionID=Retail.ConsumptionID and MemberConsumption.ConsumptionID like '%X%'
                                              and RetailDate>=cdate('{0}') and RetailDate<=cdate('{1}') and IdentityCard =? and CardID=?", startDate.Date, endDate.Date);
             // Null identity card or card ID values are sent as empty strings.
-            SQLHelper.ExecuteNonQuery(CommandType.Text, sqlString, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identfy ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
+            SQLHelper.ExecuteNonQuery(CommandType.Text, sqlString, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identityCard ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
 
             Completed(55);
             // 中药 purchases whose ConsumptionID contains 'Z'. The production area is stored in the
@@ -979,7 +979,7 @@ namespace CalmeVik.GBMMS.Windows.Report
                                                 (select Name from BaseInfo Where (MdsType='Z' and NodeType='DW' and Code =  UnitCode )) as Unit,
                                                   OutPrice,Discount,Count
                                                   from MemberConsumption ,RetailChs where MemberConsumption.ConsumptionID=RetailChs.ConsumptionID and MemberConsumption.ConsumptionID like '%Z%'and RetailDate>=cdate('{0}') and RetailDate<=cdate('{1}') and IdentityCard =? and CardID=?", startDate.Date, endDate.Date);
-            SQLHelper.ExecuteNonQuery(CommandType.Text, sqlString1, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identfy ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
+            SQLHelper.ExecuteNonQuery(CommandType.Text, sqlString1, new OleDbParameter[] { new OleDbParameter("@IdentityCard", identityCard ?? string.Empty), new OleDbParameter("@CardID", id ?? string.Empty) });
 
             Completed(60);
             // Discount is a percentage, as in the shift report: Discount 80, Count 5 and OutPrice
@@ -1123,15 +1123,15 @@ namespace CalmeVik.GBMMS.Windows.Report
         /// <summary>
         /// 获取给定报表的路径.
         /// </summary>
-        /// <param name="paerSize">纸张尺寸</param>
-        private static string GetReportPath(GBMMS_PaperSize paerSize)
+        /// <param name="paperSize">纸张尺寸</param>
+        private static string GetReportPath(GBMMS_PaperSize paperSize)
         {
             // Application.StartupPath carries no trailing separator, so one is added here.
             string path = Application.StartupPath + "\\" + REPORT_FILE_PATH;
 
             // Every paper size currently resolves to the P_A4 folder. The default branch makes a
             // new enum value fall back to A4 rather than failing.
-            switch (paerSize)
+            switch (paperSize)
             {
                 case GBMMS_PaperSize.A4:
                     path += "P_A4\\";
