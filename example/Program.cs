@@ -23,7 +23,7 @@ namespace CalmeVik.GBMMS.Example
         {
             UserLogin.UserID = ConfigurationManager.AppSettings["UserID"];
             UserLogin.UserName = ConfigurationManager.AppSettings["UserName"];
-            ReportTemplate.Completed += delegate(int present) { Console.WriteLine("进度 " + present); };
+            ReportTemplate.Completed += delegate(int percent) { Console.WriteLine("进度 " + percent); };
             MethodInfo method = typeof(ReportTemplate).GetMethod(args[0]);
             ParameterInfo[] parameters = method.GetParameters();
             object[] values = new object[parameters.Length];

@@ -35,7 +35,7 @@ namespace CalmeVik.GBMMS.Windows.Report
         /// <summary>
         /// 报表生成完成事件代理
         /// </summary>
-        public delegate void CompleteHandler(int present);
+        public delegate void CompleteHandler(int percent);
         /// <summary>
         /// 报表生成完成事件
         /// </summary>
