@@ -11,7 +11,7 @@ namespace CalmeVik.GBMMS.Windows.Report.Tests
     /// <summary>
     /// 每个报表一个测试：报表显示其查询由测试数据算出的值
     /// </summary>
-    public class JobTests : ReportTest
+    public class ReportDataTests : ReportTest
     {
         /// <summary>
         /// 药品进货计划：代码取药品字典的名称，Paying = Price × Count
